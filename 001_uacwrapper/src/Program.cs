@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 
 namespace uacwrapper
 {
@@ -18,7 +19,7 @@ namespace uacwrapper
                     startInfo.FileName = args[0];
                     startInfo.UseShellExecute = true;
 
-                    foreach (String arg in Environment.GetCommandLineArgs())
+                    foreach (String arg in args.Skip(1))
                     {
                         startInfo.Arguments += arg + " ";
                     }
