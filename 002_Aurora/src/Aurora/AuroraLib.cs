@@ -33,7 +33,7 @@ namespace Aurora
 
         public AuroraLib(string dllPath)
         {
-            _phModule = CALMENO.Win32.Native.Kernel32.LoadLibraryEx(dllPath, IntPtr.Zero, CALMENO.Win32.Native.Kernel32.LoadLibFlags.LOAD_WITH_ALTERED_SEARCH_PATH);
+            _phModule = CALMENO.Win32.Native.Kernel32.LoadLibraryEx(dllPath, IntPtr.Zero, CALMENO.Win32.Native.Kernel32.LOAD_WITH_ALTERED_SEARCH_PATH);
             IntPtr procaddr = IntPtr.Zero;
             string funcName = null;
 

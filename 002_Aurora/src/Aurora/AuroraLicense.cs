@@ -62,7 +62,7 @@ namespace Aurora
             StringBuilder sbForestDomain = new StringBuilder(2048);
 
             rc = _lib.GetForestRootDomainDNS(sbForestDomain, sbForestDomain.Capacity);
-            if (rc != (int)CCErrors.ERROR_CODES.ERROR_SUCCESS)
+            if (rc != (int)CCStatus.OK)
                 throw new Exception("Unable to get Forest Root Domain DNS: " + CCErrors.getErrorMessage(rc));
             sForestDomain = sbForestDomain.ToString();
 
@@ -74,7 +74,7 @@ namespace Aurora
             // Now call the license DLL for further validation
             StringBuilder sbLicenseResponseXML = new StringBuilder(10240);
             rc = _lib.VerifyLicense(sLicenseRequestXML, sSignature, sbLicenseResponseXML, sbLicenseResponseXML.Capacity);
-            if (rc != (int)CCErrors.ERROR_CODES.ERROR_SUCCESS)
+            if (rc != (int)CCStatus.OK)
                 throw new Exception("License check failed: " + CCErrors.getErrorMessage(rc));
 
             string sLicenseResponseXML = sbLicenseResponseXML.ToString();

@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.IO;
-using CALMENO.Base;
 
 namespace Aurora {
     public partial class SiteMaster : System.Web.UI.MasterPage {
