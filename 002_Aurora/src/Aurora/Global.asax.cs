@@ -99,11 +99,18 @@ namespace Aurora
                 }
                 else
                 {
-                    using (AuroraLicense license = new AuroraLicense(AuroraDLLPath, LicensePath))
+                    try
                     {
-                        license.VerifyLicenseFile();
+                        using (AuroraLicense license = new AuroraLicense(AuroraDLLPath, LicensePath))
+                        {
+                            license.VerifyLicenseFile();
+                        }
+                        bIncomplete = false;
                     }
-                    bIncomplete = false;
+                    catch (Exception ex)
+                    {
+                        sReason = "The Aurora license could not be verified: " + ex.Message;
+                    }
                 }
             }
             catch (Exception ex)
