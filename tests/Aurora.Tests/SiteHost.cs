@@ -12,7 +12,7 @@ namespace Aurora.Tests
     /// server, as the README starts it, on a free loopback port; the copy lets a test change its
     /// files without touching the checkout.
     /// </summary>
-    public sealed class SiteHost : IDisposable
+    public class SiteHost : IDisposable
     {
         private readonly Process server;
 
@@ -120,17 +120,18 @@ namespace Aurora.Tests
 
         public void Dispose()
         {
-            try { server.Kill(); } catch (InvalidOperationException) { }
-            server.WaitForExit(5000);
-            // lighttpd started the FastCGI server for this copy; it goes with it.
-            foreach (Process fastcgi in Process.GetProcessesByName("mono"))
+            // lighttpd started the FastCGI server for this copy; both go.
+            foreach (string proc in Directory.GetDirectories("/proc"))
             {
                 try
                 {
-                    if (File.ReadAllText("/proc/" + fastcgi.Id + "/cmdline").Contains(Root)) fastcgi.Kill();
+                    if (File.ReadAllText(Path.Combine(proc, "cmdline")).Contains(Root))
+                        Process.GetProcessById(int.Parse(Path.GetFileName(proc))).Kill();
                 }
                 catch (Exception) { }
             }
+            try { server.Kill(); } catch (InvalidOperationException) { }
+            server.WaitForExit(5000);
             try { Directory.Delete(Root, true); } catch (IOException) { }
         }
     }
