@@ -48,7 +48,7 @@ namespace AuroraConfig
                 // use outside these.
                 generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.KeyEncipherment | KeyUsage.DataEncipherment));
                 generator.AddExtension(X509Extensions.ExtendedKeyUsage.Id, false, new ExtendedKeyUsage(KeyPurposeID.IdKPServerAuth));
-                X509Certificate cert = generator.Generate(keyPair.Private);
+                Org.BouncyCastle.X509.X509Certificate cert = generator.Generate(keyPair.Private);
 
                 // Converting Org.BouncyCastle.X509.X509Certificate to System.Security.Cryptography.X509Certificates.X509Certificate2.
                 // System.Security.Cryptography.X509Certificates.X509Certificate --> System.Security.Cryptography.X509Certificates.X509Certificate2.
