@@ -57,8 +57,8 @@ namespace AuroraConfig
                 // attached next.
                 x509 = new X509Certificate2(cert2.GetRawCertData(), "", X509KeyStorageFlags.Exportable);
                 // This runs inside the using block, while the provider is still open.
-                x509.PrivateKey = rsaCryptServProv;
-                x509.FriendlyName = friendlyName;
+                x509 = x509.CopyWithPrivateKey(rsaCryptServProv);
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT) x509.FriendlyName = friendlyName;
             }
 
             return x509;
