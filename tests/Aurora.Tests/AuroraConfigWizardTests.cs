@@ -83,8 +83,6 @@ namespace Aurora.Tests
 
     public class AuroraConfigWizardTests : IClassFixture<WizardFixture>
     {
-        private const string CertificateOnMono = "Certificate.CreateSelfSignedX509Certificate throws PlatformNotSupportedException under Mono (X509Certificate2.PrivateKey and FriendlyName setters)";
-
         private readonly WizardFixture _fixture;
 
         public AuroraConfigWizardTests(WizardFixture fixture)
@@ -126,7 +124,7 @@ namespace Aurora.Tests
             Registry.LocalMachine.DeleteSubKeyTree(@"Software\Microsoft\InetStp", false);
         }
 
-        [Fact(Skip = CertificateOnMono)]
+        [Fact]
         public void ConfiguringTheSiteCreatesCertificateSiteAndBindingAndSavesTheSettings()
         {
             _fixture.ResetSettings();
@@ -153,7 +151,7 @@ namespace Aurora.Tests
             }
         }
 
-        [Fact(Skip = CertificateOnMono)]
+        [Fact]
         public void ConfiguringTheSiteInAMissingFolderIsReportedAndCreatesNothing()
         {
             _fixture.ResetSettings();
