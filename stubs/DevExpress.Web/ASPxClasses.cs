@@ -67,6 +67,32 @@ namespace DevExpress.Web.ASPxClasses
     }
 
     /// <summary>
+    /// Where a popup is placed horizontally.
+    /// </summary>
+    public enum PopupHorizontalAlign
+    {
+        NotSet,
+        WindowCenter
+    }
+
+    /// <summary>
+    /// Where a popup is placed vertically.
+    /// </summary>
+    public enum PopupVerticalAlign
+    {
+        NotSet,
+        WindowCenter
+    }
+
+    /// <summary>
+    /// The image of an item (a menu item): its URL.
+    /// </summary>
+    public class ItemImageProperties
+    {
+        public string Url { get; set; }
+    }
+
+    /// <summary>
     /// A container of markup content (popup, panel, tab page or splitter pane content).
     /// </summary>
     public class ContentControl : Control

@@ -75,6 +75,8 @@ namespace DevExpress.Web.ASPxGridView
     {
         public string FieldName { get; set; }
 
+        public bool ReadOnly { get; set; }
+
         public string HeaderText { get { return Caption ?? FieldName; } }
     }
 
@@ -133,6 +135,17 @@ namespace DevExpress.Web.ASPxGridView
         public bool AllowSort { get; set; }
 
         public bool ConfirmDelete { get; set; }
+    }
+
+    public enum GridViewEditingMode
+    {
+        EditForm,
+        Inline
+    }
+
+    public class ASPxGridViewEditingSettings
+    {
+        public GridViewEditingMode Mode { get; set; }
     }
 
     public class ASPxGridViewEditorEventArgs : EventArgs
@@ -213,6 +226,7 @@ namespace DevExpress.Web.ASPxGridView
         private readonly GridViewColumnCollection columns = new GridViewColumnCollection();
         private readonly ClientSideEvents clientSideEvents = new ClientSideEvents();
         private readonly ASPxGridViewBehaviorSettings settingsBehavior = new ASPxGridViewBehaviorSettings();
+        private readonly ASPxGridViewEditingSettings settingsEditing = new ASPxGridViewEditingSettings();
 
         public event ASPxDataUpdatingEventHandler RowUpdating;
         public event ASPxDataInsertingEventHandler RowInserting;
@@ -234,6 +248,9 @@ namespace DevExpress.Web.ASPxGridView
 
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public ASPxGridViewBehaviorSettings SettingsBehavior { get { return settingsBehavior; } }
+
+        [PersistenceMode(PersistenceMode.InnerProperty)]
+        public ASPxGridViewEditingSettings SettingsEditing { get { return settingsEditing; } }
 
         /// <summary>
         /// Leaves edit mode; the stand-in has no edit form, so there is nothing to close.

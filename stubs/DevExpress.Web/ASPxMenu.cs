@@ -9,6 +9,7 @@ namespace DevExpress.Web.ASPxMenu
     public class MenuItem
     {
         private readonly MenuItemCollection items = new MenuItemCollection();
+        private readonly ItemImageProperties image = new ItemImageProperties();
 
         public MenuItem()
         {
@@ -29,6 +30,9 @@ namespace DevExpress.Web.ASPxMenu
         public string GroupName { get; set; }
 
         public bool BeginGroup { get; set; }
+
+        [PersistenceMode(PersistenceMode.InnerProperty)]
+        public ItemImageProperties Image { get { return image; } }
 
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public MenuItemCollection Items { get { return items; } }

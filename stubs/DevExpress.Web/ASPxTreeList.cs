@@ -112,6 +112,11 @@ namespace DevExpress.Web.ASPxTreeList
         public bool Visible { get; set; }
     }
 
+    /// <summary>
+    /// A column whose value is an image URL.
+    /// </summary>
+    public class TreeListImageColumn : TreeListDataColumn { }
+
     public class TreeListColumnCollection : CollectionBase
     {
         public TreeListDataColumn this[int index] { get { return (TreeListDataColumn)List[index]; } }
@@ -129,6 +134,11 @@ namespace DevExpress.Web.ASPxTreeList
         public bool ExpandCollapseAction { get; set; }
     }
 
+    public class TreeListSettings
+    {
+        public bool ShowColumnHeaders { get; set; }
+    }
+
     /// <summary>
     /// A tree whose nodes come from the virtual mode events: the root's children first, then the
     /// children of each expanded node. The focused node is the first root child until one is set.
@@ -138,6 +148,7 @@ namespace DevExpress.Web.ASPxTreeList
         private readonly TreeListColumnCollection columns = new TreeListColumnCollection();
         private readonly ClientSideEvents clientSideEvents = new ClientSideEvents();
         private readonly TreeListSettingsBehavior settingsBehavior = new TreeListSettingsBehavior();
+        private readonly TreeListSettings settings = new TreeListSettings();
         private readonly TreeListNode rootNode = new TreeListNode(null, null, null) { Expanded = true };
         private TreeListNode focusedNode;
 
@@ -155,6 +166,9 @@ namespace DevExpress.Web.ASPxTreeList
 
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public TreeListSettingsBehavior SettingsBehavior { get { return settingsBehavior; } }
+
+        [PersistenceMode(PersistenceMode.InnerProperty)]
+        public TreeListSettings Settings { get { return settings; } }
 
         public TreeListNode RootNode { get { return rootNode; } }
 
@@ -223,8 +237,16 @@ namespace DevExpress.Web.ASPxTreeList
                 {
                     if (!column.Visible)
                         continue;
-                    writer.RenderBeginTag(HtmlTextWriterTag.Span);
-                    writer.WriteEncodedText(Convert.ToString(node.GetValue(column.FieldName)));
+                    if (column is TreeListImageColumn)
+                    {
+                        writer.AddAttribute(HtmlTextWriterAttribute.Src, Convert.ToString(node.GetValue(column.FieldName)));
+                        writer.RenderBeginTag(HtmlTextWriterTag.Img);
+                    }
+                    else
+                    {
+                        writer.RenderBeginTag(HtmlTextWriterTag.Span);
+                        writer.WriteEncodedText(Convert.ToString(node.GetValue(column.FieldName)));
+                    }
                     writer.RenderEndTag();
                 }
                 if (node.Expanded && !node.IsLeaf)

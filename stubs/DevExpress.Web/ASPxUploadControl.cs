@@ -69,6 +69,12 @@ namespace DevExpress.Web.ASPxUploadControl
         public string TemporaryFolder { get; set; }
     }
 
+    public enum UploadControlUploadMode
+    {
+        Standard,
+        Advanced
+    }
+
     public class ASPxUploadControl : ASPxWebControl
     {
         private readonly UploadAdvancedModeSettings advancedModeSettings = new UploadAdvancedModeSettings();
@@ -77,6 +83,11 @@ namespace DevExpress.Web.ASPxUploadControl
         public event FileUploadCompleteEventHandler FileUploadComplete;
 
         public event FilesUploadCompleteEventHandler FilesUploadComplete;
+
+        /// <summary>
+        /// Advanced mode uploads in packets with client progress; the stand-in always posts the file.
+        /// </summary>
+        public UploadControlUploadMode UploadMode { get; set; }
 
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public UploadAdvancedModeSettings AdvancedModeSettings { get { return advancedModeSettings; } }

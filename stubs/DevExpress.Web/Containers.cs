@@ -22,6 +22,12 @@ namespace DevExpress.Web.ASPxPopupControl
 
         public bool Modal { get; set; }
 
+        public bool AllowDragging { get; set; }
+
+        public PopupHorizontalAlign PopupHorizontalAlign { get; set; }
+
+        public PopupVerticalAlign PopupVerticalAlign { get; set; }
+
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             if (!ShowOnPageLoad)
