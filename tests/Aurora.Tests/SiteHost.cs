@@ -123,7 +123,7 @@ namespace Aurora.Tests
             try { server.Kill(); } catch (InvalidOperationException) { }
             server.WaitForExit(5000);
             // lighttpd started the FastCGI server for this copy; it goes with it.
-            foreach (Process fastcgi in Process.GetProcessesByName("mono"))
+            foreach (Process fastcgi in Process.GetProcesses())
             {
                 try
                 {
