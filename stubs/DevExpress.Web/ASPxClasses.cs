@@ -26,8 +26,6 @@ namespace DevExpress.Web.ASPxClasses
         /// <summary>Values that DevExpress hands to the client object after a callback.</summary>
         public Dictionary<string, object> JSProperties { get { return jsProperties; } }
 
-        public string Theme { get; set; }
-
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             base.AddAttributesToRender(writer);

@@ -132,8 +132,6 @@ namespace DevExpress.Web.ASPxGridView
 
         public bool AllowMultiSelection { get; set; }
 
-        public bool AllowSort { get; set; }
-
         public bool ConfirmDelete { get; set; }
     }
 
@@ -191,12 +189,11 @@ namespace DevExpress.Web.ASPxGridView
 
     public class ASPxGridViewTableDataCellEventArgs : EventArgs
     {
-        public ASPxGridViewTableDataCellEventArgs(TableCell cell, GridViewDataColumn dataColumn, int visibleIndex, object keyValue)
+        public ASPxGridViewTableDataCellEventArgs(TableCell cell, GridViewDataColumn dataColumn, int visibleIndex)
         {
             Cell = cell;
             DataColumn = dataColumn;
             VisibleIndex = visibleIndex;
-            KeyValue = keyValue;
         }
 
         public TableCell Cell { get; private set; }
@@ -204,8 +201,6 @@ namespace DevExpress.Web.ASPxGridView
         public GridViewDataColumn DataColumn { get; private set; }
 
         public int VisibleIndex { get; private set; }
-
-        public object KeyValue { get; private set; }
     }
 
     public delegate void ASPxGridViewEditorEventHandler(object sender, ASPxGridViewEditorEventArgs e);
@@ -282,7 +277,6 @@ namespace DevExpress.Web.ASPxGridView
             foreach (object item in GetItems())
             {
                 TableRow row = new TableRow();
-                object key = string.IsNullOrEmpty(KeyFieldName) ? null : DataBinder.GetPropertyValue(item, KeyFieldName);
                 foreach (GridViewColumn column in columns)
                 {
                     GridViewDataColumn dataColumn = column as GridViewDataColumn;
@@ -305,7 +299,7 @@ namespace DevExpress.Web.ASPxGridView
                         cell.Text = System.Web.HttpUtility.HtmlEncode(args.DisplayText);
                     }
                     if (HtmlDataCellPrepared != null)
-                        HtmlDataCellPrepared(this, new ASPxGridViewTableDataCellEventArgs(cell, dataColumn, visibleIndex, key));
+                        HtmlDataCellPrepared(this, new ASPxGridViewTableDataCellEventArgs(cell, dataColumn, visibleIndex));
                     row.Cells.Add(cell);
                 }
                 table.Rows.Add(row);

@@ -106,8 +106,6 @@ namespace DevExpress.Web.ASPxMenu
     /// </summary>
     public class ASPxPopupMenu : ASPxMenu
     {
-        public string PopupElementID { get; set; }
-
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             writer.AddStyleAttribute(HtmlTextWriterStyle.Display, "none");

@@ -130,8 +130,6 @@ namespace DevExpress.Web.ASPxTreeList
     public class TreeListSettingsBehavior
     {
         public bool AllowFocusedNode { get; set; }
-
-        public bool ExpandCollapseAction { get; set; }
     }
 
     public class TreeListSettings

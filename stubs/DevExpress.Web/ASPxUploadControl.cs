@@ -21,8 +21,6 @@ namespace DevExpress.Web.ASPxUploadControl
 
         public bool IsValid { get { return postedFile.ContentLength > 0; } }
 
-        public long ContentLength { get { return postedFile.ContentLength; } }
-
         /// <summary>
         /// Saves the file; an existing file is kept unless allowOverwrite is set.
         /// </summary>
@@ -45,17 +43,10 @@ namespace DevExpress.Web.ASPxUploadControl
         public UploadedFile UploadedFile { get; private set; }
 
         public bool IsValid { get; set; }
-
-        public string CallbackData { get; set; }
-
-        public string ErrorText { get; set; }
     }
 
     public class FilesUploadCompleteEventArgs : EventArgs
     {
-        public string CallbackData { get; set; }
-
-        public string ErrorText { get; set; }
     }
 
     public delegate void FileUploadCompleteEventHandler(object sender, FileUploadCompleteEventArgs e);
