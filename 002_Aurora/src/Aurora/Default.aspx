@@ -58,9 +58,11 @@
             s.PerformCallback("Open@" + s.GetRowKey(e.visibleIndex));
         }
 
-        // In the mobile view a tap on a file name opens the file (the page adds it to the cells).
+        // In the mobile view a tap on a file name opens the file (the page adds it to the cells):
+        // DownloadImmediate.aspx streams the file whose hint path (the row's key) is in DLPath.
         function grdFiles_DataCellClick(cell, visibleIndex, fieldName) {
-            grdFiles.PerformCallback("Open@" + grdFiles.GetRowKey(visibleIndex));
+            document.cookie = "DLPath=" + encodeURIComponent(grdFiles.GetRowKey(visibleIndex)) + "; path=/";
+            window.location.href = "DownloadImmediate.aspx";
         }
 
         function grdFiles_ContextMenu(s, e) {
@@ -89,7 +91,7 @@
         function download(ticketId, open) {
             var url = "Download.aspx?p=" + encodeURIComponent(ticketId);
             if (open) {
-                dlgOpenSingleFile.url = url + "&open";
+                dlgOpenSingleFile.url = url + "&open=1";
                 dlgOpenSingleFile.Show();
             }
             else window.location.href = url;
