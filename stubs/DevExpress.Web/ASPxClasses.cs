@@ -40,27 +40,18 @@ namespace DevExpress.Web.ASPxClasses
     [TypeConverter(typeof(ExpandableObjectConverter))]
     public class ClientSideEvents
     {
-        public string Init { get; set; }
         public string Click { get; set; }
         public string KeyDown { get; set; }
-        public string ValueChanged { get; set; }
         public string CheckedChanged { get; set; }
         public string ItemClick { get; set; }
-        public string CloseUp { get; set; }
-        public string Shown { get; set; }
-        public string PopUp { get; set; }
         public string EndCallback { get; set; }
         public string CallbackError { get; set; }
         public string RowDblClick { get; set; }
-        public string RowClick { get; set; }
-        public string SelectionChanged { get; set; }
         public string ContextMenu { get; set; }
         public string FocusedNodeChanged { get; set; }
-        public string NodeDblClick { get; set; }
         public string FileUploadComplete { get; set; }
         public string FilesUploadComplete { get; set; }
         public string FileUploadStart { get; set; }
-        public string TextChanged { get; set; }
         public string UploadingProgressChanged { get; set; }
     }
 

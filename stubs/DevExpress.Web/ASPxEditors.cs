@@ -65,29 +65,18 @@ namespace DevExpress.Web.ASPxEditors
     {
         private readonly ClientSideEvents clientSideEvents = new ClientSideEvents();
 
-        public string ClientInstanceName { get; set; }
-
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public ClientSideEvents ClientSideEvents { get { return clientSideEvents; } }
     }
 
     public class ASPxImage : Image
     {
-        public string ClientInstanceName { get; set; }
     }
 
     /// <summary>
-    /// A progress bar drawn as a bar whose width is Position percent.
+    /// A progress bar; DevExpress' client script moves it, so the stand-in renders an empty box.
     /// </summary>
     public class ASPxProgressBar : ASPxWebControl
     {
-        public int Position { get; set; }
-
-        protected override void RenderContents(HtmlTextWriter writer)
-        {
-            writer.AddStyleAttribute(HtmlTextWriterStyle.Width, Position + "%");
-            writer.RenderBeginTag(HtmlTextWriterTag.Div);
-            writer.RenderEndTag();
-        }
     }
 }

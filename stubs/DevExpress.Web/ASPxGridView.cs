@@ -35,11 +35,8 @@ namespace DevExpress.Web.Data
     public class ASPxDataDeletingEventArgs : System.ComponentModel.CancelEventArgs
     {
         private readonly OrderedDictionary keys = new OrderedDictionary();
-        private readonly OrderedDictionary values = new OrderedDictionary();
 
         public OrderedDictionary Keys { get { return keys; } }
-
-        public OrderedDictionary Values { get { return values; } }
     }
 
     public delegate void ASPxDataUpdatingEventHandler(object sender, ASPxDataUpdatingEventArgs e);
@@ -66,8 +63,6 @@ namespace DevExpress.Web.ASPxGridView
 
         public int VisibleIndex { get; set; }
 
-        public string Name { get; set; }
-
         public Unit Width { get; set; }
     }
 
@@ -92,8 +87,6 @@ namespace DevExpress.Web.ASPxGridView
     public class GridViewCommandColumnButton
     {
         public bool Visible { get; set; }
-
-        public string Text { get; set; }
     }
 
     public class GridViewCommandColumn : GridViewColumn

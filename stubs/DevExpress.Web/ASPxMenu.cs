@@ -14,7 +14,6 @@ namespace DevExpress.Web.ASPxMenu
         public MenuItem()
         {
             Visible = true;
-            Enabled = true;
         }
 
         public string Name { get; set; }
@@ -22,8 +21,6 @@ namespace DevExpress.Web.ASPxMenu
         public string Text { get; set; }
 
         public bool Visible { get; set; }
-
-        public bool Enabled { get; set; }
 
         public bool Checked { get; set; }
 

@@ -154,8 +154,6 @@ namespace DevExpress.Web.ASPxTreeList
         public event TreeListVirtualModeNodeCreatingEventHandler VirtualModeNodeCreating;
         public event TreeListCustomCallbackEventHandler CustomCallback;
 
-        public string KeyFieldName { get; set; }
-
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public TreeListColumnCollection Columns { get { return columns; } }
 

@@ -223,7 +223,7 @@
             <dx:SplitterPane Name="Folders" Size="30%">
                 <ContentCollection>
                     <dx:SplitterContentControl ID="SplitterContentControl1" runat="server">
-                        <dx:ASPxMenu ID="mnuFolders" runat="server" ClientInstanceName="mnuFolders">
+                        <dx:ASPxMenu ID="mnuFolders" runat="server">
                             <Items>
                                 <dx:MenuItem Name="NewFolder" Text="New Folder">
                                     <Image Url="~/Images/Directory.png" />
@@ -260,7 +260,7 @@
             <dx:SplitterPane Name="Files">
                 <ContentCollection>
                     <dx:SplitterContentControl ID="SplitterContentControl2" runat="server">
-                        <dx:ASPxMenu ID="mnuFiles" runat="server" ClientInstanceName="mnuFiles">
+                        <dx:ASPxMenu ID="mnuFiles" runat="server">
                             <Items>
                                 <dx:MenuItem Name="Upload" Text="Upload" />
                                 <dx:MenuItem Name="Download" Text="Download" />
@@ -334,8 +334,7 @@
                 <dx:ASPxLabel ID="lblUploadedFiles" runat="server" ClientInstanceName="lblUploadedFiles" />
                 <dx:ASPxLabel ID="lblUploadedFileLength" runat="server" ClientInstanceName="lblUploadedFileLength" />
                 <dx:ASPxProgressBar ID="progTotal" runat="server" ClientInstanceName="progTotal" Width="400px" />
-                <dx:ASPxLabel ID="lblProgressStatus" runat="server" ClientInstanceName="lblProgressStatus"
-                    Text="Uploading, please wait..." />
+                <dx:ASPxLabel ID="lblProgressStatus" runat="server" Text="Uploading, please wait..." />
             </dx:PopupControlContentControl>
         </ContentCollection>
     </dx:ASPxPopupControl>
