@@ -1,7 +1,6 @@
 // Stand-in for Microsoft.Web.Administration (IIS's management API, not served by any registry); only the
 // members the project calls.
 using System;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -38,14 +37,6 @@ namespace Microsoft.Web.Administration
         public BindingCollection Bindings
         {
             get { return new BindingCollection(Child("bindings")); }
-        }
-
-        /// <summary>
-        /// Gets the configuration kept in web.config in the folder of the site's root.
-        /// </summary>
-        public Configuration GetWebConfiguration()
-        {
-            return new Configuration(Path.Combine(Applications["/"].VirtualDirectories["/"].PhysicalPath, "web.config"));
         }
     }
 
@@ -135,31 +126,6 @@ namespace Microsoft.Web.Administration
         {
             get { return (string)Element.Attribute("certificateStoreName"); }
             set { Element.SetAttributeValue("certificateStoreName", value); }
-        }
-    }
-
-    /// <summary>
-    /// One configuration file.
-    /// </summary>
-    public sealed class Configuration
-    {
-        private readonly string _path;
-
-        internal Configuration(string path)
-        {
-            _path = path;
-        }
-
-        /// <summary>
-        /// Gets the paths of the file's location elements; none when the file does not exist.
-        /// </summary>
-        public string[] GetLocationPaths()
-        {
-            if (!File.Exists(_path))
-            {
-                return new string[0];
-            }
-            return XDocument.Load(_path).Root.Elements("location").Select(e => (string)e.Attribute("path")).ToArray();
         }
     }
 }

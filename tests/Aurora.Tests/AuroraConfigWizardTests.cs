@@ -210,6 +210,7 @@ namespace Aurora.Tests
             site = IISConfig.GetWebSite(entry.WebSiteName);
             Assert.Equal(second.GetCertHash(), site.Bindings.Single().CertificateHash);
             Assert.Equal(entry.WebSitePath, site.Applications["/"].VirtualDirectories["/"].PhysicalPath);
+            Assert.Equal(entry.WebSitePath, IISConfig.GetWebSitesList().Single(s => s.WebSiteName == entry.WebSiteName).WebSitePath);
 
             // Another port is another binding.
             entry.WebSitePort = 9443;
@@ -253,6 +254,22 @@ namespace Aurora.Tests
             X509Certificate2 other = MakeCertificate(_fixture.Host("other"));
             Assert.False(IISConfig.ValidCertificateExists(other, out hash));
             Assert.Equal(other.GetCertHash(), hash);
+
+            // Another subject from the same issuer is another certificate.
+            Assert.False(IISConfig.ValidCertificateExists(MakeCertificate(_fixture.Host("sibling"), _fixture.Host("stored")), out hash));
+        }
+
+        [Fact]
+        public void CreateSelfSignedX509Certificate_MakesANewKeyOfTheAskedLengthForSigningAndKeyExchange()
+        {
+            X509Certificate2 first = Certificate.CreateSelfSignedX509Certificate(1024, 1, _fixture.Host("key"), "Key");
+            X509Certificate2 second = Certificate.CreateSelfSignedX509Certificate(2048, 1, _fixture.Host("key"), "Key");
+
+            Assert.Equal(1024, first.PublicKey.Key.KeySize);
+            Assert.Equal(2048, second.PublicKey.Key.KeySize);
+            Assert.True(first.HasPrivateKey);
+            X509KeyUsageFlags usage = first.Extensions.OfType<X509KeyUsageExtension>().Single().KeyUsages;
+            Assert.Equal(X509KeyUsageFlags.DigitalSignature | X509KeyUsageFlags.KeyEncipherment, usage & (X509KeyUsageFlags.DigitalSignature | X509KeyUsageFlags.KeyEncipherment));
         }
 
         [Fact]
@@ -336,14 +353,14 @@ namespace Aurora.Tests
             button.PerformClick();
         }
 
-        private static X509Certificate2 MakeCertificate(string host)
+        private static X509Certificate2 MakeCertificate(string host, string issuer = null)
         {
             RsaKeyPairGenerator keys = new RsaKeyPairGenerator();
             keys.Init(new KeyGenerationParameters(new SecureRandom(), 1024));
             AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
             X509V3CertificateGenerator generator = new X509V3CertificateGenerator();
             generator.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
-            generator.SetIssuerDN(new X509Name("CN=" + host));
+            generator.SetIssuerDN(new X509Name("CN=" + (issuer ?? host)));
             generator.SetSubjectDN(new X509Name("CN=" + host));
             generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
             generator.SetNotAfter(DateTime.UtcNow.AddYears(1));

@@ -24,12 +24,13 @@ namespace AuroraConfig
 
             // Set KeyContainer.MachineKeyStore (UseMachineKeyStore) in CspParameters
             CspParameters cspparam = new CspParameters();
-            cspparam.KeyContainerName = "MyContainer";
+            // A new container for each certificate, so that each one gets a key of its own.
+            cspparam.KeyContainerName = Guid.NewGuid().ToString();
             // UseMachineKeyStore keeps the key in the machine store instead of the user profile,
             // UseArchivableKey lets the private key be exported, and NoPrompt stops the provider
             // from showing any UI.
             cspparam.Flags = CspProviderFlags.UseMachineKeyStore | CspProviderFlags.UseArchivableKey | CspProviderFlags.NoPrompt;
-            using (var rsaCryptServProv = new RSACryptoServiceProvider(2048, cspparam))
+            using (var rsaCryptServProv = new RSACryptoServiceProvider(keyLength, cspparam))
             {
                 // Creating a certificate.
                 AsymmetricCipherKeyPair keyPair = Org.BouncyCastle.Security.DotNetUtilities.GetRsaKeyPair(rsaCryptServProv);
@@ -46,7 +47,7 @@ namespace AuroraConfig
                 generator.SetSignatureAlgorithm("SHA256WithRSAEncryption");
                 // Marked critical, so clients that check key usage refuse the certificate for any
                 // use outside these.
-                generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.KeyEncipherment | KeyUsage.DataEncipherment));
+                generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.KeyEncipherment | KeyUsage.DataEncipherment));
                 generator.AddExtension(X509Extensions.ExtendedKeyUsage.Id, false, new ExtendedKeyUsage(KeyPurposeID.IdKPServerAuth));
                 Org.BouncyCastle.X509.X509Certificate cert = generator.Generate(keyPair.Private);
 

@@ -128,9 +128,7 @@ namespace AuroraConfig
 
                     newEntry.AppPoolName = site.ApplicationDefaults.ApplicationPoolName;
                     newEntry.WebSiteName = site.Name;
-                    // Takes the first location path in the site's web configuration, which is null
-                    // when there are none; it is not the physical path.
-                    newEntry.WebSitePath = site.GetWebConfiguration().GetLocationPaths().FirstOrDefault();
+                    newEntry.WebSitePath = site.Applications["/"].VirtualDirectories["/"].PhysicalPath;
 
                     result.Add(newEntry);
                 }
@@ -496,8 +494,8 @@ namespace AuroraConfig
                 {
                     // Certificates are matched by subject, issuer and friendly name, not by
                     // thumbprint, so a renewed certificate with the same names counts as present.
-                    if (cert2.SubjectName.ToString() == cert.SubjectName.ToString()
-                        && cert2.IssuerName.ToString() == cert.IssuerName.ToString()
+                    if (cert2.SubjectName.Name == cert.SubjectName.Name
+                        && cert2.IssuerName.Name == cert.IssuerName.Name
                         && cert2.Issuer.ToString() == cert.Issuer.ToString()
                         && cert2.FriendlyName == cert.FriendlyName)
                     {
