@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Runtime.Serialization;
+using System.Security.Principal;
 using System.Threading;
 using CALMENO.Win32;
 using Xunit;
@@ -130,6 +132,32 @@ namespace Aurora.Tests
             Assert.False(fs.IsVideoExtension("mp4"));
             Assert.True(fs.IsVideoExtension("MOV"));
             Assert.False(fs.IsImageExtension("txt") || fs.IsAudioExtension("txt") || fs.IsVideoExtension("txt"));
+        }
+
+        [Fact]
+        public void CreateFolderWithoutThePathCache_AndGetFileInfo_GiveTheFolderAndTheFilesOwnHintPath()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "aurora-fsops-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "a.txt");
+            File.WriteAllText(file, "abc");
+            // A user in the middle of an impersonation, as after BeginImpersonation, which needs
+            // Windows' logon.
+            UserImpersonation user = (UserImpersonation)FormatterServices.GetUninitializedObject(typeof(UserImpersonation));
+            typeof(UserImpersonation).GetField("_impersonatedUser", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(user, FormatterServices.GetUninitializedObject(typeof(WindowsImpersonationContext)));
+            try
+            {
+                FSOps fs = new FSOps(false);
+                fs.CreateFolder(user, Path.Combine(dir, "new"));
+                Assert.True(Directory.Exists(Path.Combine(dir, "new")));
+
+                Assert.Equal(file, fs.GetFileInfo(user, file).Path);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
         }
 
         [Fact]

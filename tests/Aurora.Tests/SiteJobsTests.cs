@@ -29,9 +29,10 @@ namespace Aurora.Tests
         public void LoginPage_RendersWithTheMobileViewCheckboxFromItsCookie()
         {
             site.Cookies.Add(new Cookie("auroraMobileView", "true", "/", "127.0.0.1"));
-            string page = SiteHost.Text(site.Get("/Account/Login.aspx"));
+            string page = SiteHost.Text(site.Get("/Account/Login.aspx?ReturnUrl=%2fDefault.aspx"));
 
             Assert.Contains("ctl00$MainContent$txtUserName", page);
+            Assert.Contains("window.ApplicationRootURL = 'http://127.0.0.1:" + site.Port + "/';", page);
             Assert.Matches("<input[^>]*checkbox[^>]*chkUseMobileDeviceView\"[^>]*checked", page);
             Assert.Contains("Aurora 1.0.0.0", page);
         }

@@ -43,7 +43,7 @@ namespace Aurora
         /// </summary>
         protected string FullApplicationPath()
         {
-            return Request.Url.AbsoluteUri.Replace(Request.Url.AbsolutePath, string.Empty) + Request.ApplicationPath;
+            return Request.Url.GetLeftPart(UriPartial.Authority) + Request.ApplicationPath;
         }
 
 

@@ -192,6 +192,8 @@ namespace Aurora
                         // Currently we only allow folders hosted and managed by Aurora to be deleted.
                         break;
                     }
+                    // The folder deleted is the focused one that was checked above.
+                    operationArg = trvFolders.FocusedNode.Key;
                     try
                     {
                         LoggedInUser.BeginImpersonation();

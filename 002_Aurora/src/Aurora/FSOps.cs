@@ -700,7 +700,7 @@ namespace Aurora
             Directory.CreateDirectory(path);
 
             var parenthintpath = Path.GetDirectoryName(hintpath);
-            var cachedParentEntry = GetCachedPathEntry(parenthintpath);
+            var cachedParentEntry = _bUsePathCache ? GetCachedPathEntry(parenthintpath) : null;
             if (_bUsePathCache && cachedParentEntry != null)
             {
                 var foldername = Path.GetFileName(hintpath);
@@ -893,7 +893,7 @@ namespace Aurora
             // exist.
             var info = new FileInfo(path);
 
-            return new FileObject(hintpath + "\\" + info.Name, info);
+            return new FileObject(hintpath, info);
         }
 
         /// <summary>
