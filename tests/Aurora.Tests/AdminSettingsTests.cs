@@ -65,7 +65,7 @@ namespace Aurora.Tests
         }
 
         [Fact]
-        public void AuroraConfig_Load_StopsAtAMissingElement_KeepingWhatCameBeforeIt()
+        public void AuroraConfig_Load_FailsAtAMissingElement_KeepingWhatCameBeforeIt()
         {
             string path = Path.Combine(dir, "AuroraConfig.xml");
             // EnableFSFAuxStorage is missing: what follows it is not read, though it is there.
@@ -75,8 +75,9 @@ namespace Aurora.Tests
                 "<UploadTempPath>D:\\Upload</UploadTempPath><ProxyUser>CORP\\proxy</ProxyUser><ProxySalt /></Aurora>");
             AuroraConfig config = new AuroraConfig { ProxyUser = @"CORP\before", EnableFSFAuxStorage = false };
 
-            config.LoadFromFile(path);
+            Exception e = Assert.ThrowsAny<Exception>(() => config.LoadFromFile(path));
 
+            Assert.StartsWith("Unable to load Aurora configuration: ", e.Message);
             Assert.Equal(@"CORP\Aurora Users", config.AuthorizedUsersGroup);
             Assert.Equal(@"CORP\Denied", config.BlacklistUsersGroup);
             Assert.False(config.EnableFSFCollabStorage);
@@ -85,9 +86,9 @@ namespace Aurora.Tests
             Assert.Equal("", config.ProxyUser);
             Assert.False(config.IsComplete());
 
-            // Without an Aurora root every setting is left at its default, and no error is raised.
+            // Without an Aurora root the load fails with every setting at its default.
             File.WriteAllText(path, "<Settings><AuthorizedGroup>CORP\\Aurora Users</AuthorizedGroup></Settings>");
-            config.LoadFromFile(path);
+            Assert.ThrowsAny<Exception>(() => config.LoadFromFile(path));
             Assert.Equal("", config.AuthorizedUsersGroup);
             Assert.False(config.IsComplete());
         }

@@ -6,7 +6,7 @@ namespace Aurora.Tests
 {
     /// <summary>
     /// The rules the site's start and admin page rest on: the saved settings, their encrypted proxy
-    /// password, the verdict on settings and licence, and the MIME types of downloads.
+    /// password, the verdict on settings and licence, times of day, and the MIME types of downloads.
     /// </summary>
     public class SiteRulesTests : IDisposable
     {
@@ -49,14 +49,15 @@ namespace Aurora.Tests
         }
 
         [Fact]
-        public void AuroraConfig_Load_GivesAnEmptyPasswordForACipherTextItCannotDecrypt()
+        public void AuroraConfig_Load_FailsOnACipherTextItCannotDecrypt()
         {
             string path = SaveConfig(true);
             File.WriteAllText(path, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(path), "<ProxySalt>.*</ProxySalt>", "<ProxySalt>" + Convert.ToBase64String(new byte[48]) + "</ProxySalt>"));
 
             AuroraConfig loaded = new AuroraConfig();
-            loaded.LoadFromFile(path);
+            Exception e = Assert.ThrowsAny<Exception>(() => loaded.LoadFromFile(path));
 
+            Assert.StartsWith("Unable to load Aurora configuration: ", e.Message);
             Assert.Equal("", loaded.ProxyPassword);
             Assert.False(loaded.IsComplete());
         }
@@ -83,6 +84,13 @@ namespace Aurora.Tests
             Assert.True(Global.IncompleteConfig);
             Assert.StartsWith("The Aurora license could not be verified", Global.IncompleteConfigReason);
             Assert.Equal(DateTime.MinValue, Global.LastAuthorizedUsersCheck);
+        }
+
+        [Fact]
+        public void GetDateFromTimeOfDayString_ReadsHoursAndMinutes_AndRaisesItsParseErrorForTextWithoutAColon()
+        {
+            Assert.Equal(DateTime.Today.AddHours(7).AddMinutes(5), CALMENO.Utility.CCDateTime.GetDateFromTimeOfDayString("07:05").DateTimeObj());
+            Assert.Throws<CALMENO.Utility.CCDateTimeParseException>(() => CALMENO.Utility.CCDateTime.GetDateFromTimeOfDayString("0705"));
         }
 
         [Fact]

@@ -122,9 +122,9 @@ namespace Aurora
 
 		public void LoadFromXML(XmlNode rootnode)
 		{
-			// Any missing element throws inside the try, and the empty catch swallows it. Fields
-			// read before that element keep their values; later ones keep the defaults from Clear.
-			// A file with no "Aurora" root loads as all defaults and raises no error.
+			// A missing root or element, or a proxy password that does not decrypt, throws to the
+			// caller. Fields read before that keep their values; later ones keep the defaults from
+			// Clear.
 			Clear();
 			
 			try
@@ -171,7 +171,7 @@ namespace Aurora
 					else sProxyPassword = "";
 				}
 			}
-			catch { }
+			catch { throw; }
 		}
 
 		public void SaveToFile(string path)

@@ -196,8 +196,8 @@ namespace CALMENO.Utility
 
 		public string ShortTimeOfDayString()
 		{
-			// Uses the stored UTC hour and minute, not local time, unlike most formatters here.
-			string result = this.dt.Hour.ToString(CultureInfo.InvariantCulture).PadLeft(2, '0') + ":" + this.dt.Minute.ToString(CultureInfo.InvariantCulture).PadLeft(2, '0');
+			// Local hour and minute, as GetDateFromTimeOfDayString reads them back.
+			string result = this.dt.ToLocalTime().Hour.ToString(CultureInfo.InvariantCulture).PadLeft(2, '0') + ":" + this.dt.ToLocalTime().Minute.ToString(CultureInfo.InvariantCulture).PadLeft(2, '0');
 			return (result);
 		}
 
@@ -208,12 +208,12 @@ namespace CALMENO.Utility
 			CCDateTime result = new CCDateTime(DateTime.Today);
 			if (time_of_day != null && time_of_day.Length > 0)
 			{
-				// With no colon, IndexOf returns -1 and Substring throws outside the try, so the
-				// exception is not wrapped in CCDateTimeParseException.
-				string hour = time_of_day.Substring(0, time_of_day.IndexOf(':'));
-				string minute = time_of_day.Substring(time_of_day.IndexOf(':') + 1);
 				try
 				{
+					// With no colon, IndexOf returns -1 and Substring throws, wrapped below like
+					// any other parse failure.
+					string hour = time_of_day.Substring(0, time_of_day.IndexOf(':'));
+					string minute = time_of_day.Substring(time_of_day.IndexOf(':') + 1);
 					int h = int.Parse(hour, CultureInfo.InvariantCulture);
 					int m = int.Parse(minute, CultureInfo.InvariantCulture);
 					result = new CCDateTime(DateTime.Today.AddHours(h).AddMinutes(m));
