@@ -62,5 +62,21 @@ namespace Aurora.Tests
             Assert.Equal(status, code);
             Assert.Contains(expected, text);
         }
+
+        [Fact]
+        public void DownloadImmediate_WithACookieButNoFileSystemInTheSession_SaysTheTicketIsInvalid()
+        {
+            host.Cookies.Add(new Cookie("DLPath", "%5BHome%5D%5Ca.txt", "/", "127.0.0.1"));
+            try
+            {
+                HttpWebResponse response = host.Get("/DownloadImmediate.aspx");
+                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                Assert.Contains("Ticket is invalid or expired.", SiteHost.Text(response));
+            }
+            finally
+            {
+                host.Cookies.Add(new Cookie("DLPath", "", "/", "127.0.0.1") { Expired = true });
+            }
+        }
     }
 }

@@ -14,8 +14,10 @@ namespace Aurora {
 			Response.Buffer = false;// (no need to buffer the file in memory on the server)
 			// The cookie was sent by the browser as part of the GET wrapper to DownloadImmediate.aspx.
 			HttpCookie HintPathCookie = this.Page.Request.Cookies["DLPath"];
-			// A missing cookie only shows a message on the page; no exception escapes from here.
-			if (HintPathCookie == null) {
+			FSOps FileSys = this.Page.Session["FileSystem"] as FSOps;
+			// A missing cookie, or a session that no longer holds the file system, only shows a
+			// message on the page; no exception escapes from here.
+			if (HintPathCookie == null || FileSys == null) {
 				// This could happen if someone tries to download this file ticket URL twice.
 				// Quietly decline to post (or otherwise promolgate) an exception so the user still gets their partial file.
 				lblErrorText.Text = "Ticket is invalid or expired.";
@@ -25,9 +27,6 @@ namespace Aurora {
 			// normally downloadToken is the URL-escaped actual file path, but we enter the escaped hash key, so we need to
 			// un-escape that to get back the actual key value.
 			keyValue =  System.Uri.UnescapeDataString(keyValue);
-			// The session must already hold an FSOps under "FileSystem"; without one the next line
-			// throws.
-			FSOps FileSys = this.Page.Session["FileSystem"] as FSOps;
 			string sRealServerPath = FileSys.GetRealPathFromHintPath(keyValue);
 
 			Response.Clear();
@@ -38,32 +37,34 @@ namespace Aurora {
 				DownloadSingleFile(sRealServerPath, false);
 			} finally {
 				LoggedInUser.EndImpersonation();
-				// Response.End runs after impersonation has ended, so the page ends here whether
-				// or not the download succeeded.
-				Response.End();
 			}
+			// Response.End runs after impersonation has ended, and only after a download that
+			// succeeded, so that a failure is not replaced by the end of the page.
+			Response.End();
 		}
 		private void DownloadSingleFile(string path, bool bOpen) {
 			System.IO.FileInfo file = new System.IO.FileInfo(path);
 			long totallength = file.Length;
 			string filename = file.Name;
 			long startbyte = 0;
-			long endbyte = 0;
+			long endbyte = -1;
 			const int packSize = 1024 * 10; // read 10KB at a time
 
-			// Only the form "bytes=start-end" is read. For "bytes=100-" the end parses as 0 and
-			// then becomes the last byte.
+			// Only the forms "bytes=start-end", "bytes=start-" and "bytes=-suffix" are read. For
+			// "bytes=100-" the end is missing and becomes the last byte.
 			string range = Request.Headers["Range"];
 			if (range != null) {
 				//Set start and end bytes
 				var ranges = range.Split(new char[] { '=' });
 				if (ranges.Length > 1) ranges = ranges[1].Split(new char[] { '-' });
 				long.TryParse(ranges[0], out startbyte);
-				long.TryParse(ranges[1], out endbyte);
+				if (!long.TryParse(ranges[1], out endbyte)) endbyte = -1;
+				// "bytes=-500" asks for the last 500 bytes.
+				if (ranges[0].Length == 0 && endbyte >= 0) { startbyte = Math.Max(totallength - endbyte, 0); endbyte = -1; }
 			}
-			// An end of 0 is taken as "to end of file". For a 1000-byte file that gives end 999,
-			// and with start 0 the length is 1000.
-			if (endbyte == 0) {
+			// A missing end, or one past the file, is the last byte. For a 1000-byte file that
+			// gives end 999, and with start 0 the length is 1000.
+			if (endbyte < 0 || endbyte >= totallength) {
 				endbyte = file.Length - 1;
 			}
 			long rangeLength = (endbyte - startbyte) + 1;
