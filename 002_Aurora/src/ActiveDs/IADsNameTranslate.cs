@@ -29,6 +29,12 @@ namespace ActiveDs {
         void Init([In] int lnSetType, [In, MarshalAs(UnmanagedType.BStr)] string bstrADsPath);
 
         /// <summary>
+        /// Like Init, with the credentials to bind with. Declared so that Set and Get keep their slots.
+        /// </summary>
+        [DispId(3)]
+        void InitEx([In] int lnSetType, [In, MarshalAs(UnmanagedType.BStr)] string bstrADsPath, [In, MarshalAs(UnmanagedType.BStr)] string bstrUserID, [In, MarshalAs(UnmanagedType.BStr)] string bstrDomain, [In, MarshalAs(UnmanagedType.BStr)] string bstrPassword);
+
+        /// <summary>
         /// Once a name translate object is initialized, you can use the Set method to translate the names among several formats.
         /// </summary>
         /// <param name="lnSetType">Indicates what type of name value is provided from the ADS_NAME_TYPEENUM enumeration (distinguished name, cannonical name, staff navigator DN, user principal name...).</param>

@@ -24,8 +24,9 @@ namespace Aurora {
 				throw new ArgumentException("No user account has been impersonated.");
 			}
 			// The entry is bound without explicit credentials, so it uses the current impersonated
-			// identity. The caller owns and must dispose it.
-			DirectoryEntry dirObj = new DirectoryEntry("LDAP://" + sFDN);
+			// identity. The caller owns and must dispose it. A slash in a name is escaped, since it
+			// separates the server from the name in an ADsPath.
+			DirectoryEntry dirObj = new DirectoryEntry("LDAP://" + sFDN.Replace("/", "\\/"));
 			return dirObj;
 		}
 		/// <summary>

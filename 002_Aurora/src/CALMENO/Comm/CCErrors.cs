@@ -245,12 +245,10 @@ namespace CALMENO.Comm {
                msg = "An abandoned mutex was obtained successfully: protected data may be inconsistent.";
                break;
             case CCStatus.TASK_INITIAL_STATE:
-               // This text is shared with NO_SUCH_TASK below. Editing it here does not change that
-               // case.
                msg = "A task is in its initial state: worker thread might not yet have been created.";
                break;
             case CCStatus.NO_SUCH_TASK:
-               msg = "A task is in its initial state: worker thread might not yet have been created.";
+               msg = "The specified task does not exist.";
                break;
             case CCStatus.TASKLIST_LOCK_FAILED:
                msg = "The task list could not be locked.";

@@ -83,7 +83,7 @@ namespace CALMENO.Win32
 			// Create buffers.
 			Win32.Native.AdvApi32.LookupAccountName(string.Empty, accountName, pSid, ref cbSid, referencedDomainName, ref cbReferencedDomainName, ref use);
 			referencedDomainName = new StringBuilder(cbReferencedDomainName);
-			// Released through FreeSid at the end; the early return after a failed lookup skips
+			// Released through FreeHGlobal at the end; the early return after a failed lookup skips
 			// that release.
 			pSid = Marshal.AllocHGlobal(cbSid);
 
@@ -137,13 +137,13 @@ namespace CALMENO.Win32
 				userRights[0].MaximumLength = (UInt16)((privilegeName.Length + 1) * UnicodeEncoding.CharSize);
 
 				// The HGlobal buffer for the right name is never released in this method.
-				long res = Win32.Native.AdvApi32.LsaAddAccountRights(hPolicy, pSid, userRights, 1);
+				uint res = Win32.Native.AdvApi32.LsaAddAccountRights(hPolicy, pSid, userRights, 1);
 				winErrorCode = Win32.Native.AdvApi32.LsaNtStatusToWinError(res);
 
 				Win32.Native.AdvApi32.LsaClose(hPolicy);
 			}
 
-			Win32.Native.AdvApi32.FreeSid(pSid);
+			Marshal.FreeHGlobal(pSid);
 
 			// 0 on success, otherwise a Win32 error code from the lookup, the policy open or the
 			// rights call.
@@ -205,13 +205,13 @@ namespace CALMENO.Win32
 			if (winErrorCode == 0)
 			{
 				// Now remove all rights from the account
-				long res = Win32.Native.AdvApi32.LsaRemoveAccountRights(hPolicy, pSid, true, null, 0);
+				uint res = Win32.Native.AdvApi32.LsaRemoveAccountRights(hPolicy, pSid, true, null, 0);
 				winErrorCode = Win32.Native.AdvApi32.LsaNtStatusToWinError(res);
 
 				Win32.Native.AdvApi32.LsaClose(hPolicy);
 			}
 
-			Win32.Native.AdvApi32.FreeSid(pSid);
+			Marshal.FreeHGlobal(pSid);
 
 			return winErrorCode;
 		}

@@ -19,19 +19,21 @@ namespace CALMENO.Win32 {
             int FORMAT_MESSAGE_FROM_SYSTEM = 0x00001000;
             // The size limit passed to FormatMessage together with the allocate-buffer flag.
             int nMessageSize = 255;
-            string lpMsgBuf = "";
+            IntPtr lpMsgBuf = IntPtr.Zero;
 
             int dwFlags = FORMAT_MESSAGE_ALLOCATE_BUFFER | FORMAT_MESSAGE_FROM_SYSTEM | FORMAT_MESSAGE_IGNORE_INSERTS;
             IntPtr lpSource = IntPtr.Zero;
             IntPtr lpArguments = IntPtr.Zero;
 
-            int retVal = Native.Kernel32.FormatMessage(dwFlags, lpSource, errorCode, 0, lpMsgBuf, nMessageSize, lpArguments);
+            int retVal = Native.Kernel32.FormatMessage(dwFlags, lpSource, errorCode, 0, ref lpMsgBuf, nMessageSize, lpArguments);
             if (retVal == 0) {
                 throw new Exception("Failed to format message for error code " + errorCode + ". ");
             }
 
-            // Returns lpMsgBuf as it was set here; the call does not write into a managed string.
-            return lpMsgBuf;
+            // The system allocated the text with LocalAlloc, so it is read and then freed here.
+            string sMessage = Marshal.PtrToStringAnsi(lpMsgBuf, retVal);
+            Native.Kernel32.LocalFree(lpMsgBuf);
+            return sMessage;
         }
         #endregion
 
@@ -57,7 +59,9 @@ namespace CALMENO.Win32 {
             public static extern bool CloseHandle(IntPtr handle);
 
             [DllImport("kernel32.dll")]
-            public static extern int FormatMessage(int dwFlags, IntPtr lpSource, int dwMessageId, int dwLanguageId, string lpBuffer, int nSize, IntPtr Arguments);
+            public static extern int FormatMessage(int dwFlags, IntPtr lpSource, int dwMessageId, int dwLanguageId, ref IntPtr lpBuffer, int nSize, IntPtr Arguments);
+            [DllImport("kernel32.dll")]
+            public static extern IntPtr LocalFree(IntPtr hMem);
         }
         #endregion
 
@@ -122,10 +126,10 @@ namespace CALMENO.Win32 {
             public static extern UInt32 LsaOpenPolicy(ref LSA_UNICODE_STRING SystemName, ref LSA_OBJECT_ATTRIBUTES ObjectAttributes, Int32 DesiredAccess, out IntPtr PolicyHandle);
 
             [DllImport("advapi32.dll", SetLastError = true)]
-            public static extern Int64 LsaAddAccountRights(IntPtr PolicyHandle, IntPtr AccountSid, LSA_UNICODE_STRING[] UserRights, Int64 CountOfRights);
+            public static extern UInt32 LsaAddAccountRights(IntPtr PolicyHandle, IntPtr AccountSid, LSA_UNICODE_STRING[] UserRights, UInt32 CountOfRights);
 
             [DllImport("advapi32.dll", SetLastError = true)]
-            public static extern Int64 LsaRemoveAccountRights(IntPtr PolicyHandle, IntPtr AccountSid, bool bDeleteAllRights, LSA_UNICODE_STRING[] UserRights, Int64 CountOfRights);
+            public static extern UInt32 LsaRemoveAccountRights(IntPtr PolicyHandle, IntPtr AccountSid, bool bDeleteAllRights, LSA_UNICODE_STRING[] UserRights, UInt32 CountOfRights);
 
             [DllImport("advapi32")]
             public static extern void FreeSid(IntPtr pSid);
@@ -179,7 +183,7 @@ namespace CALMENO.Win32 {
             public static extern long LsaClose(IntPtr ObjectHandle);
 
             [DllImport("advapi32.dll")]
-            public static extern long LsaNtStatusToWinError(long status);
+            public static extern UInt32 LsaNtStatusToWinError(UInt32 status);
             #endregion
         }
         #endregion

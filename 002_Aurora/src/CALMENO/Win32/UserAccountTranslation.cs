@@ -28,7 +28,7 @@ namespace CALMENO.Win32 {
         /// <returns>NT4 user account name (domain\username) for the given SID.</returns>
         public static string GetNT4AccountFromSid(string sServer, string sSID, out Native.AdvApi32.SID_NAME_USE eSIDType) {
             // get SID in binary form
-            System.Security.Principal.SecurityIdentifier oSID = new System.Security.Principal.SecurityIdentifier(sSID);
+            System.Security.Principal.SecurityIdentifier oSID = new System.Security.Principal.SecurityIdentifier(sSID.TrimStart('*'));
             // The buffer must be exactly BinaryLength bytes, because GetBinaryForm writes the
             // whole SID from offset zero.
             byte[] arrSID = new byte[oSID.BinaryLength];
