@@ -135,7 +135,7 @@ namespace Aurora.Tests
         }
 
         [Fact]
-        public void CreateFolderWithoutThePathCache_AndGetFileInfo_GiveTheFolderAndTheFilesOwnHintPath()
+        public void CreateFolderAndClearPathCacheWithoutThePathCache_AndGetFileInfo_GiveTheFolderAndTheFilesOwnHintPath()
         {
             string dir = Path.Combine(Path.GetTempPath(), "aurora-fsops-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -151,6 +151,8 @@ namespace Aurora.Tests
                 FSOps fs = new FSOps(false);
                 fs.CreateFolder(user, Path.Combine(dir, "new"));
                 Assert.True(Directory.Exists(Path.Combine(dir, "new")));
+                fs.ClearPathCache(null);
+                fs.ClearPathCache(dir);
 
                 Assert.Equal(file, fs.GetFileInfo(user, file).Path);
             }

@@ -460,8 +460,11 @@ namespace Aurora
         public void ClearPathCache(string hintPath)
         {
             // Null or empty clears every cached root. Otherwise only a node reachable through
-            // Updated ancestors is reset; this relies on the cache being enabled, since _pathCache
-            // is only created when it is.
+            // Updated ancestors is reset. Without the cache there is nothing to reset.
+            if (!_bUsePathCache)
+            {
+                return;
+            }
             if (string.IsNullOrEmpty(hintPath))
             {
                 _pathCache.ClearCachedEntries();
