@@ -197,7 +197,8 @@ namespace CALMENO.Utility
 		public string ShortTimeOfDayString()
 		{
 			// Local hour and minute, as GetDateFromTimeOfDayString reads them back.
-			string result = this.dt.ToLocalTime().Hour.ToString(CultureInfo.InvariantCulture).PadLeft(2, '0') + ":" + this.dt.ToLocalTime().Minute.ToString(CultureInfo.InvariantCulture).PadLeft(2, '0');
+			DateTime local = this.dt.ToLocalTime();
+			string result = local.Hour.ToString(CultureInfo.InvariantCulture).PadLeft(2, '0') + ":" + local.Minute.ToString(CultureInfo.InvariantCulture).PadLeft(2, '0');
 			return (result);
 		}
 
