@@ -48,7 +48,7 @@ namespace AuroraConfig
             List<IISConfigEntry> result = new List<IISConfigEntry>();
             // Below 6.2 the plain ASP.NET and NetFxExtensibility entries are reported; from 6.2 on
             // the 4.5 entries are reported instead.
-            Version vOSso6point2 = new Version(6, 2);
+            Version osVersion6point2 = new Version(6, 2);
 
             using (RegistryKey localKey = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Inetstp\Components", false))
             {
@@ -65,7 +65,7 @@ namespace AuroraConfig
                     result.Add(new IISConfigEntry("ISAPIFilter", "ISAPI Filter", (int)localKey.GetValue("ISAPIFilter", 0) == 1));
                     result.Add(new IISConfigEntry("Metabase", "Metabase", (int)localKey.GetValue("Metabase", 0) == 1));
 
-                    if (Environment.OSVersion.Version < vOSso6point2)
+                    if (Environment.OSVersion.Version < osVersion6point2)
                     {
                         result.Add(new IISConfigEntry("NetFxExtensibility", "NetFxExtensibility", (int)localKey.GetValue("NetFxExtensibility", 0) == 1));
                         result.Add(new IISConfigEntry("ASPNET", "ASP.NET", (int)localKey.GetValue("ASPNET", 0) == 1));
@@ -90,7 +90,7 @@ namespace AuroraConfig
                     result.Add(new IISConfigEntry("ISAPIFilter", "ISAPI Filter", false));
                     result.Add(new IISConfigEntry("Metabase", "Metabase", false));
 
-                    if (Environment.OSVersion.Version < vOSso6point2)
+                    if (Environment.OSVersion.Version < osVersion6point2)
                     {
                         result.Add(new IISConfigEntry("NetFxExtensibility", "NetFxExtensibility", false));
                         result.Add(new IISConfigEntry("ASPNET", "ASP.NET", false));
