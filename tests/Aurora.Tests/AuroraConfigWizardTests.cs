@@ -143,7 +143,7 @@ namespace Aurora.Tests
             X509Store store = new X509Store(StoreName.My, StoreLocation.LocalMachine);
             store.Open(OpenFlags.OpenExistingOnly);
             Assert.Equal("CN=" + host, store.Certificates.Cast<X509Certificate2>().Single(c => c.GetCertHash().SequenceEqual(binding.CertificateHash)).Subject);
-            Assert.True(IISConfig.AppPoolExits("Wizard " + _fixture.Id + " Pool"));
+            Assert.True(IISConfig.AppPoolExists("Wizard " + _fixture.Id + " Pool"));
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(WizardFixture.SettingsKey))
             {
                 Assert.Equal(host, key.GetValue("WebSiteHostname"));
@@ -166,7 +166,7 @@ namespace Aurora.Tests
             });
 
             Assert.False(IISConfig.WebSiteExists("Missing " + _fixture.Id));
-            Assert.False(IISConfig.AppPoolExits("Missing " + _fixture.Id + " Pool"));
+            Assert.False(IISConfig.AppPoolExists("Missing " + _fixture.Id + " Pool"));
             byte[] hash;
             Assert.False(IISConfig.ValidCertificateExists(MakeCertificate(_fixture.Host("missing")), out hash));
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(WizardFixture.SettingsKey))
@@ -234,7 +234,7 @@ namespace Aurora.Tests
 
             Assert.Throws<DirectoryNotFoundException>(() => IISConfig.CreateWebSite(entry, cert));
             Assert.False(IISConfig.WebSiteExists(entry.WebSiteName));
-            Assert.False(IISConfig.AppPoolExits(entry.AppPoolName));
+            Assert.False(IISConfig.AppPoolExists(entry.AppPoolName));
             byte[] hash;
             Assert.False(IISConfig.ValidCertificateExists(cert, out hash));
         }

@@ -163,7 +163,7 @@ namespace AuroraConfig
         /// </summary>
         /// <param name="appPool">The application pool.</param>
         /// <returns>true, if app pool exists, otherwise false.</returns>
-        public static bool AppPoolExits(string appPool)
+        public static bool AppPoolExists(string appPool)
         {
             using (ServerManager serverMgr = new ServerManager())
             {
@@ -368,7 +368,7 @@ namespace AuroraConfig
 
                 // This lookup opens its own ServerManager; the indexer below then fetches the
                 // existing pool from this instance so that the changes are committed.
-                if (!AppPoolExits(siteInfo.AppPoolName))
+                if (!AppPoolExists(siteInfo.AppPoolName))
                 {
                     appPool = iisManager.ApplicationPools.Add(siteInfo.AppPoolName);
                 }
