@@ -309,7 +309,7 @@ namespace AuroraConfig
             {
                 process.StartInfo.Arguments = requiredFeatures;
                 // The window is created and shown only when the caller asks for it.
-                process.StartInfo.CreateNoWindow = bShowProcessWindow ? false : true;
+                process.StartInfo.CreateNoWindow = !bShowProcessWindow;
                 process.StartInfo.FileName = "dism.exe";
                 process.StartInfo.WindowStyle = bShowProcessWindow ? ProcessWindowStyle.Normal : ProcessWindowStyle.Hidden;
                 process.StartInfo.ErrorDialog = true;
@@ -338,7 +338,7 @@ namespace AuroraConfig
                 // The path is fixed to the 64-bit v4.0.30319 folder under the Windows directory;
                 // if that file is missing, Start throws.
                 process.StartInfo.FileName = Environment.GetFolderPath(Environment.SpecialFolder.Windows) + @"\Microsoft.NET\Framework64\v4.0.30319\aspnet_regiis.exe";
-                process.StartInfo.CreateNoWindow = bShowProcessWindow ? false : true;
+                process.StartInfo.CreateNoWindow = !bShowProcessWindow;
                 process.StartInfo.WindowStyle = bShowProcessWindow ? ProcessWindowStyle.Normal : ProcessWindowStyle.Hidden;
 
                 if (process.Start())
