@@ -1,4 +1,5 @@
 using System;
+using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using AuroraConfig.Properties;
@@ -169,8 +170,7 @@ namespace AuroraConfig
 
             rule.Name = name;
             rule.Description = string.Format("Allows HTTPS connections to {0} on TCP port {1}.", name, port);
-            // 6 is the protocol number of TCP.
-            rule.Protocol = 6;
+            rule.Protocol = (int)ProtocolType.Tcp;
             rule.LocalPorts = port.ToString();
             rule.Direction = NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_IN;
             rule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
