@@ -180,7 +180,7 @@ namespace Aurora
 			lock (objLock)
 			{
 				XmlDocument xDoc = new XmlDocument();
-				xDoc.AppendChild( (XmlNode) xDoc.CreateXmlDeclaration("1.0", "utf-8", "yes"));
+				xDoc.AppendChild(xDoc.CreateXmlDeclaration("1.0", "utf-8", "yes"));
 
 				XmlElement xRoot = xDoc.CreateElement("Aurora");
 
@@ -192,7 +192,7 @@ namespace Aurora
 				xNode.InnerText = sBlackListGroup;
 				xRoot.AppendChild(xNode);
 
-				xNode =xNode = xDoc.CreateElement("EnableFSFCollabStorage");
+				xNode = xDoc.CreateElement("EnableFSFCollabStorage");
 				xNode.InnerText = (bEnableFSFCollabStorage) ? "1" : "0";
 				xRoot.AppendChild(xNode);
 
