@@ -238,13 +238,13 @@ namespace Aurora
                 {
                     if (_children.ContainsKey(oldpath))
                     {
-                        var oldckey = _children[oldpath];
+                        var entry = _children[oldpath];
 
                         _children.Remove(oldpath);
 
                         // Any existing entry under newpath is overwritten. The moved node keeps
                         // its cached subtree and Updated state.
-                        _children[newpath] = oldckey;
+                        _children[newpath] = entry;
 
                         return true;
                     }
