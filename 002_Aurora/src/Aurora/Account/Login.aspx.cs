@@ -108,9 +108,7 @@ namespace Aurora.Account
                 // Domain Admins group, else check the authorized and blacklist groups
                 if (!Request.IsLocal)
                 {
-                    // The name says domain admins, but remote users are checked against the
-                    // configured authorized group.
-                    string strDomAdmGrpFDNName = UserAccountTranslation.GetObjectFDNFromNT4Account(Environment.UserDomainName, Config.AuthorizedUsersGroup, true);
+                    string strAuthorizedGrpFDN = UserAccountTranslation.GetObjectFDNFromNT4Account(Environment.UserDomainName, Config.AuthorizedUsersGroup, true);
                     
                     // An empty blacklist setting turns the blocked-group check off. When it is
                     // set, the block is checked first, so it wins even for members of the
@@ -126,7 +124,7 @@ namespace Aurora.Account
 
                     // Group membership is matched as exact strings of the distinguished names
                     // returned by the lookup.
-                    if (!loggedInUsrGroupMemberships.Contains(strDomAdmGrpFDNName))
+                    if (!loggedInUsrGroupMemberships.Contains(strAuthorizedGrpFDN))
                     {
                         throw new AccessDeniedException();
                     }
