@@ -247,11 +247,8 @@ namespace Aurora.Account
                                 {
                                     try
                                     {
-                                        // The value holds a distinguished name from the same
-                                        // lookup as the membership list, despite being named as a
-                                        // SID.
-                                        string groupSid = UserAccountTranslation.GetObjectFDNFromNT4Account(Environment.UserDomainName, kvp.Value.Account, true);
-                                        if (loggedInUsrGroupMemberships.Contains(groupSid))
+                                        string groupFdn = UserAccountTranslation.GetObjectFDNFromNT4Account(Environment.UserDomainName, kvp.Value.Account, true);
+                                        if (loggedInUsrGroupMemberships.Contains(groupFdn))
                                         {
                                             userStorageMappings[kvp.Key] = kvp.Value;
                                             rootHintMap[FSOps.GetStorageMappingRootHint(kvp.Key)] = kvp.Value.Path;
