@@ -225,8 +225,7 @@ namespace Aurora
 
         private void AddPathToTree(String name, String path, String imageUrl, List<FSOps.TreeFolderNode> children)
         {
-            var folderPath = path;
-            var treeNode = new FSOps.TreeFolderNode(folderPath, name, imageUrl);
+            var treeNode = new FSOps.TreeFolderNode(path, name, imageUrl);
             children.Add(treeNode);
         }
 
