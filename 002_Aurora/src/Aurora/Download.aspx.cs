@@ -159,7 +159,7 @@ namespace Aurora
                             // is not used.  To avoid this problem, we set the language encoding flag in  
                             // the general purpose bit field of the Zip-entry header.  This in effect declares the filename  
                             // in Zip-entry header to be encoded using the UTF8 code page.
-                            entry.Flags = 2048; // Bitmask of language encoding flag
+                            entry.Flags = (int)ICSharpCode.SharpZipLib.Zip.GeneralBitFlags.UnicodeText; // Bitmask of language encoding flag
 
                             // Assign the size of the file to be zipped (the original file).
                             entry.Size = inputStream.Length;
