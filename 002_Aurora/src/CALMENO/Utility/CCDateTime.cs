@@ -99,15 +99,13 @@ namespace CALMENO.Utility
 		public string DateTimeString()
 		{
 			DateTime local = this.dt.ToLocalTime();
-			// The date and time parts each convert to local time separately; both give the same
-			// instant.
-			return (local.ToShortDateString() + " " + this.dt.ToLocalTime().ToShortTimeString());
+			return (local.ToShortDateString() + " " + local.ToShortTimeString());
 		}
 
 		public string LongDateTimeString()
 		{
 			DateTime local = this.dt.ToLocalTime();
-			return (local.ToShortDateString() + " " + this.dt.ToLocalTime().ToLongTimeString());
+			return (local.ToShortDateString() + " " + local.ToLongTimeString());
 		}
 
 		public string LexicographicalString()
@@ -134,7 +132,7 @@ namespace CALMENO.Utility
 		public string MonthYearString()
 		{
 			DateTime loc = this.dt.ToLocalTime();
-			return (loc.Month.ToString(CultureInfo.InvariantCulture) + "/" + this.dt.ToLocalTime().Year.ToString(CultureInfo.InvariantCulture));
+			return (loc.Month.ToString(CultureInfo.InvariantCulture) + "/" + loc.Year.ToString(CultureInfo.InvariantCulture));
 		}
 
 		public string MonthDayYearString()
@@ -145,13 +143,13 @@ namespace CALMENO.Utility
 		public string ShortDateTime()
 		{
 			DateTime local = this.dt.ToLocalTime();
-			return (local.ToShortDateString() + " " + this.dt.ToLocalTime().ToShortTimeString());
+			return (local.ToShortDateString() + " " + local.ToShortTimeString());
 		}
 
 		public string UTCMonthYearString()
 		{
 			DateTime utc = this.dt.ToUniversalTime();
-			return (utc.Month.ToString(CultureInfo.InvariantCulture) + "/" + this.dt.ToUniversalTime().Year.ToString(CultureInfo.InvariantCulture));
+			return (utc.Month.ToString(CultureInfo.InvariantCulture) + "/" + utc.Year.ToString(CultureInfo.InvariantCulture));
 		}
 
 		public long TimeT
