@@ -122,7 +122,7 @@ namespace CALMENO.Win32
 
 			// Returns an NTSTATUS; it is converted to a Win32 code so that 0 means success,
 			// matching the lookup path.
-			uint resultPolicy = Win32.Native.AdvApi32.LsaOpenPolicy(ref systemName, ref ObjectAttributes, (int)policyDesiredAccess, out hPolicy);
+			uint resultPolicy = Win32.Native.AdvApi32.LsaOpenPolicy(ref systemName, ref ObjectAttributes, policyDesiredAccess, out hPolicy);
 			winErrorCode = Win32.Native.AdvApi32.LsaNtStatusToWinError(resultPolicy);
 
 			if (winErrorCode == 0)
@@ -199,7 +199,7 @@ namespace CALMENO.Win32
 			ObjectAttributes.SecurityDescriptor = IntPtr.Zero;
 			ObjectAttributes.SecurityQualityOfService = IntPtr.Zero;
 
-			uint resultPolicy = Win32.Native.AdvApi32.LsaOpenPolicy(ref systemName, ref ObjectAttributes, (int)policyDesiredAccess, out hPolicy);
+			uint resultPolicy = Win32.Native.AdvApi32.LsaOpenPolicy(ref systemName, ref ObjectAttributes, policyDesiredAccess, out hPolicy);
 			winErrorCode = Win32.Native.AdvApi32.LsaNtStatusToWinError(resultPolicy);
 
 			if (winErrorCode == 0)
