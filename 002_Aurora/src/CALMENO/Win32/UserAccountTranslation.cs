@@ -115,10 +115,10 @@ namespace CALMENO.Win32 {
             try {
                 // Resolves the ADSI NameTranslate COM class by ProgID; it returns null when the
                 // class is not registered.
-                Type typeMsg = Type.GetTypeFromProgID("NameTranslate"); // get type instance for "NameTranslate" COM object
-                if (typeMsg == null)
+                Type nameTranslateType = Type.GetTypeFromProgID("NameTranslate"); // get type instance for "NameTranslate" COM object
+                if (nameTranslateType == null)
                     throw new Exception("Cannot create instance of the " + "IADSNameTranslate COM interface.");
-                tran = Activator.CreateInstance(typeMsg) as ActiveDs.IADsNameTranslate; // create new instance
+                tran = Activator.CreateInstance(nameTranslateType) as ActiveDs.IADsNameTranslate; // create new instance
                 if (tran == null)
                     throw new Exception("Cannot create instance of the " + "IADSNameTranslate COM interface.");
                 string sDomain = sHostServerOrDomainDNS;
@@ -168,10 +168,10 @@ namespace CALMENO.Win32 {
             ActiveDs.IADsNameTranslate tran = null;
             string sFDN = "";
             try {
-                Type typeMsg = Type.GetTypeFromProgID("NameTranslate"); // get type instance for "NameTranslate" COM object
-                if (typeMsg == null)
+                Type nameTranslateType = Type.GetTypeFromProgID("NameTranslate"); // get type instance for "NameTranslate" COM object
+                if (nameTranslateType == null)
                     throw new Exception("Cannot create instance of the " + "IADSNameTranslate COM interface.");
-                tran = Activator.CreateInstance(typeMsg) as ActiveDs.IADsNameTranslate; // create new instance
+                tran = Activator.CreateInstance(nameTranslateType) as ActiveDs.IADsNameTranslate; // create new instance
                 if (tran == null)
                     throw new Exception("Cannot create instance of the " + "IADSNameTranslate COM interface.");
                 string sDomain = sHostServerOrDomainDNS;
